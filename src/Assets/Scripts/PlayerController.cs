@@ -167,6 +167,7 @@ public class PlayerController : MonoBehaviour {
 			if(Input.GetButtonDown("Jump")) {
 				Jump();
 			}
+			TouchInputJump();
 		}
 		else {
 			if(rigidbody2D.velocity.y <= 0) {
@@ -181,6 +182,7 @@ public class PlayerController : MonoBehaviour {
 		if(Input.GetButtonDown("Fire1")) {
 			Dash();
 		}
+		TouchInputDash();
 
 		float aux = Input.GetAxis("Horizontal") * speedX;
 		transform.Translate((aux + velocity) * Time.deltaTime, 0, 0);
