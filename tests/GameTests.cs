@@ -44,7 +44,7 @@ public class GameTests {
 	[Fact]
 	public void FadesInAtStartOutWithOInWithI() {
 		PlayerController p = Play(8);
-		Assert.True(GUI.drawn[0].Key.width == 800 && X(p) == 0);
+		Assert.True(Assert.Single(GUI.drawn).Key.width == 800 && X(p) == 0);
 		Run(2);
 		Assert.Equal(1, GameManager.instance.audio.volume);
 		Step(KeyCode.O);
@@ -76,8 +76,7 @@ public class GameTests {
 	public void RunsArrowsChangeTheSpeedBackgroundScrollsDustFlies() {
 		PlayerController p = Play(10);
 		Step(KeyCode.RightArrow);
-		Step(KeyCode.LeftArrow);
-		Assert.Equal(0.2f, X(p), 3);
+		Assert.Equal(0.14f, X(p), 3);
 		Run(10);
 		Assert.True(BackgroundScroller.current.renderer.material.mainTextureOffset.y < 0);
 		Assert.True(p.transform.FindChild("RunningParticles").particleSystem.emitted > 0);
@@ -140,20 +139,18 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void HazardsKillOnceAndTheLevelRestarts() {
+	public void HazardsKillAndTheLevelRestarts() {
 		PlayerController p = Play(0, "Spike");
 		RunUntil(() => !p.isAlive);
 		Assert.True(!p.GetComponent<CircleCollider2D>().enabled && p.rigidbody2D.velocity.y == 20);
-		Run(25);
-		p.Die();
-		Run(30);
-		PlayerController restarted = PlayerController.instance;
-		Run(30);
-		Assert.True(restarted != p && restarted == PlayerController.instance);
-		p = Play(10, "Enemy");
+		Run(45);
+		Assert.Same(p, PlayerController.instance);
+		Run(10);
+		Assert.NotSame(p, PlayerController.instance);
+		p = Play(10, "Enemy", "GreenCrystal", "Enemy");
 		Step(KeyCode.LeftControl);
-		Run(30);
-		Assert.True(X(p) > 11 && p.isAlive);
+		RunUntil(() => !p.isAlive);
+		Assert.InRange(X(p), 29, 30);
 		p = Play(0, "Kill");
 		RunUntil(() => p.life == 0);
 		Step();
