@@ -141,7 +141,6 @@ public static class Program {
 		g.AddComponent<ParticleSystemController>();
 	}
 
-	// The sounds and particles are those since the last line.
 	static string Show() {
 		string shown = string.Format("level {0} t={1:0.00}", Application.loadedLevel, Time.time);
 		PlayerController p = PlayerController.instance;

@@ -105,6 +105,7 @@ public static class Application {
 	public static bool hasQuit;
 	public static Action<int> sceneBuilder;
 	internal static List<GameObject> scene = new List<GameObject>();
+	internal static List<IEnumerator> startedThisFrame = new List<IEnumerator>();
 	static int levelToLoad = -1;
 
 	public static void LoadLevel(int index) { levelToLoad = index; }
@@ -113,6 +114,7 @@ public static class Application {
 	public static void Frame() {
 		Time.deltaTime = 0.02f * Time.timeScale;
 		Time.time += Time.deltaTime;
+		startedThisFrame.Clear();
 		foreach(MonoBehaviour b in Live<MonoBehaviour>().FindAll(b => !b.started)) {
 			b.started = true;
 			Call(b, "Start", null);
@@ -125,7 +127,7 @@ public static class Application {
 		foreach(MonoBehaviour b in Live<MonoBehaviour>()) {
 			foreach(IEnumerator routine in b.routines.ToArray()) {
 				WaitForSeconds wait = routine.Current as WaitForSeconds;
-				if((wait == null || Time.time >= wait.until) && !routine.MoveNext()) {
+				if(!startedThisFrame.Contains(routine) && (wait == null || Time.time >= wait.until) && !routine.MoveNext()) {
 					b.routines.Remove(routine);
 				}
 			}
@@ -244,6 +246,7 @@ public class MonoBehaviour : Component {
 	public void StartCoroutine(IEnumerator routine) {
 		if(routine.MoveNext()) {
 			routines.Add(routine);
+			Application.startedThisFrame.Add(routine);
 		}
 	}
 

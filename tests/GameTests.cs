@@ -7,7 +7,7 @@ using static Program;
 
 public class GameTests {
 
-	// Level 1 of the example with these items, `frames` after it loads: the fade-in takes 10.
+	// Level 1 of the example with these items, `frames` after it loads: the fade-in takes 11.
 	static PlayerController Play(int frames, params string[] track) {
 		Time.timeScale = 1;
 		Program.track = track;
@@ -43,7 +43,7 @@ public class GameTests {
 
 	[Fact]
 	public void FadesInAtStartOutWithOInWithI() {
-		PlayerController p = Play(8);
+		PlayerController p = Play(9);
 		Assert.True(Assert.Single(GUI.drawn).Key.width == 800 && X(p) == 0);
 		Run(2);
 		Assert.Equal(1, GameManager.instance.audio.volume);
@@ -74,7 +74,7 @@ public class GameTests {
 
 	[Fact]
 	public void RunsArrowsChangeTheSpeedBackgroundScrollsDustFlies() {
-		PlayerController p = Play(10);
+		PlayerController p = Play(11);
 		Step(KeyCode.RightArrow);
 		Assert.Equal(0.14f, X(p), 3);
 		Run(10);
@@ -84,7 +84,7 @@ public class GameTests {
 
 	[Fact]
 	public void JumpsOnlyFromTheGroundAndLands() {
-		PlayerController p = Play(10);
+		PlayerController p = Play(11);
 		Step(KeyCode.Space);
 		p.transform.localPosition = new Vector2(0, 3);
 		Step(KeyCode.Space);
@@ -97,7 +97,7 @@ public class GameTests {
 
 	[Fact]
 	public void DashesForItsDurationThenWaitsForTheCooldown() {
-		PlayerController p = Play(10);
+		PlayerController p = Play(11);
 		Step(KeyCode.LeftControl);
 		Assert.True(p.isDashing && p.rigidbody2D.gravityScale == 0 && AudioSource.played.Contains("dash"));
 		Assert.Same(p.GetComponent<SpriteRenderer>().sprite.texture, p.transform.FindChild("DashParticles").renderer.material.mainTexture);
@@ -111,7 +111,7 @@ public class GameTests {
 
 	[Fact]
 	public void TheDashBarFollowsTheCooldownAndFlashesWhenFull() {
-		Play(10);
+		Play(11);
 		Assert.Equal(240, GUI.drawn[0].Key.width, 3);
 		Assert.NotEqual(Color.white, GUI.drawn[0].Value);
 		Step(KeyCode.LeftControl);
@@ -122,7 +122,7 @@ public class GameTests {
 
 	[Fact]
 	public void TapsJumpOnTheLeftAndDashOnTheRight() {
-		PlayerController p = Play(10);
+		PlayerController p = Play(11);
 		Tap(700);
 		Tap(100);
 		Assert.True(p.isDashing && p.isJumping);
@@ -130,7 +130,7 @@ public class GameTests {
 
 	[Fact]
 	public void PauseStopsTimeUntilPressedAgain() {
-		PlayerController p = Play(10);
+		PlayerController p = Play(11);
 		Step(KeyCode.P);
 		Step();
 		Assert.True(p.pauseCanvas.activeSelf && Time.timeScale == 0 && X(p) == 0);
@@ -147,7 +147,7 @@ public class GameTests {
 		Assert.Same(p, PlayerController.instance);
 		Run(10);
 		Assert.NotSame(p, PlayerController.instance);
-		p = Play(10, "Enemy", "GreenCrystal", "Enemy");
+		p = Play(11, "Enemy", "GreenCrystal", "Enemy");
 		Step(KeyCode.LeftControl);
 		RunUntil(() => !p.isAlive);
 		Assert.InRange(X(p), 29, 30);
@@ -184,7 +184,7 @@ public class GameTests {
 
 	[Fact]
 	public void TheTreeFadesOutToTheEnding() {
-		Play(10, "AncientTree");
+		Play(11, "AncientTree");
 		RunUntil(() => GameManager.instance.isScreenFading);
 		Assert.Equal(1, Application.loadedLevel);
 		RunUntil(() => Application.loadedLevel == 2);
