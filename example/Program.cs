@@ -143,8 +143,8 @@ public static class Program {
 
 	static string Show() {
 		string shown = string.Format("level {0} t={1:0.00}", Application.loadedLevel, Time.time);
-		PlayerController p = PlayerController.instance;
 		if(Application.loadedLevel == 1) {
+			PlayerController p = PlayerController.instance;
 			Vector2 camera = CameraManager.instance.transform.position;
 			shown += string.Format(" x={0:0.0} points={1} alive={2} grounded={3} jumping={4} dashing={5} cooldown={6:0%} music={7:0.0} camera={8:0.00},{9:0.00} paused={10} background={11:0.00}",
 				p.transform.position.x, p.points, p.isAlive && !p.gameObject.destroyed, p.isGrounded, p.isJumping, p.isDashing, p.GetCooldownPercentage(),

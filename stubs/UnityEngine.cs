@@ -73,7 +73,7 @@ public static class LayerMask {
 	public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
 }
 
-// The host fills the layers, buttons, keys down this frame and touches, and reads what GUI drew.
+// The host says which keys are down this frame, the key of each button, and the touches.
 public static class Input {
 	public static List<KeyCode> keys = new List<KeyCode>();
 	public static Dictionary<string, KeyCode> buttons = new Dictionary<string, KeyCode>();
