@@ -157,11 +157,11 @@ public class PlayerController : MonoBehaviour {
 
 
 	void Movement() {
-		bool wasGrounded = !isGrounded;
+		bool wasInAir = !isGrounded;
 		isGrounded = Physics2D.Linecast(transform.position, ground.position, 1 << LayerMask.NameToLayer("Plataforma"));
 
 		if(isGrounded) {
-			if(wasGrounded) {
+			if(wasInAir) {
 				PlaySoundClip(landingSound);
 			}
 			if(Input.GetButtonDown("Jump")) {
