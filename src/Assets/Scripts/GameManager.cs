@@ -132,8 +132,8 @@ public class GameManager : MonoBehaviour {
 		MusicFadeOut();
 	}
 	
-	public void ShakeScreen(float duration, float strenght) {
-		cameraManager.ShakeScreen(duration, strenght);
+	public void ShakeScreen(float duration, float strength) {
+		cameraManager.ShakeScreen(duration, strength);
 	}
 	
 	void OnGUI() {
