@@ -184,8 +184,7 @@ public class PlayerController : MonoBehaviour {
 		}
 		TouchInputDash();
 
-		float aux = Input.GetAxis("Horizontal") * speedX;
-		transform.Translate((aux + velocity) * Time.deltaTime, 0, 0);
+		transform.Translate((Input.GetAxis("Horizontal") * speedX + velocity) * Time.deltaTime, 0, 0);
 
 		if(isDashing) {
 			transform.Translate(dashSpeed * Time.deltaTime, 0, 0);
